@@ -13,6 +13,9 @@ namespace Sample.Contracts
         /// </summary>
         protected override string GetKeyForItem(Account item)
         {
+            // KeyedCollection itself stores an item with a null key unkeyed, so refuse it here.
+            if (item.AccountNumber == null)
+                throw new ArgumentNullException("item", "An account needs an account number.");
             return item.AccountNumber;
         }
 
