@@ -9,14 +9,14 @@ namespace ServiceModel
     internal static class Network
     {
         /// <summary>
-        /// Names are matched case-sensitively against the enum, so lowercase URI schemes such as
-        /// "http" map to Unknown.
+        /// Maps a URI scheme to the enum, ignoring case and dots, so "net.pipe" gives NetPipe and
+        /// "http" gives Http; any other scheme maps to Unknown.
         /// </summary>
         private static Scheme GetScheme(string scheme)
         {
             try
             {
-                return (Scheme)Enum.Parse(typeof(Scheme), scheme);
+                return (Scheme)Enum.Parse(typeof(Scheme), scheme?.Replace(".", string.Empty), true);
             }
             catch (ArgumentNullException)
             {

@@ -18,7 +18,7 @@ namespace ServiceModel
         /// <summary>
         /// Milliseconds between polling passes over all cached addresses.
         /// </summary>
-        static int _sleepTime = 10000;
+        static int _sleepTime = Properties.Settings.Default.WsdlChangelookUpInterval;
         static Dictionary<Uri, ServiceEndpointsRepositoryItem> _repository = new Dictionary<Uri, ServiceEndpointsRepositoryItem>();
 
         static BackgroundWorker _backgroundWorker = (_backgroundWorker = new BackgroundWorker());
