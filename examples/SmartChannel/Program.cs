@@ -28,7 +28,7 @@ namespace SmartChannelExample
     /// </summary>
     internal static class Program
     {
-        private static void Main(string[] args)
+        private static void Main()
         {
             ServiceHost host = new ServiceHost(typeof(GreetingService), new Uri("http://localhost:8767/Greeting"));
             host.AddServiceEndpoint(typeof(IGreetingService), new BasicHttpBinding(), string.Empty);
@@ -38,7 +38,7 @@ namespace SmartChannelExample
             {
                 SmartChannelFactory<IGreetingService> factory = new SmartChannelFactory<IGreetingService>();
                 IGreetingService channel = factory.CreateChannel();
-                Console.WriteLine(channel.Greet(args.Length > 0 ? args[0] : "world"));
+                Console.WriteLine(channel.Greet("world"));
             }
             finally
             {

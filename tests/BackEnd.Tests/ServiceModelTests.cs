@@ -92,44 +92,33 @@ namespace BackEnd.Tests
         }
 
         [Fact]
-        public void ExportedPortTypeDocumentationHoldsTheTimestamp()
+        public void TimestampIsExportedIntoThePortTypeAndImportedBack()
         {
-            XmlElement timestamp = (XmlElement)Export(new WsdlExporter(), new WsdlContractTimestampAttribute("en-US")).PortTypes[0].DocumentationElement
+            ContractDescription contract = ContractDescription.GetContract(typeof(ITimestampedService));
+            // Mono does not add the interface's attribute to Behaviors, and the test reads back the
+            // instance it exports, so that one replaces any other.
+            WsdlContractTimestampAttribute attribute = new WsdlContractTimestampAttribute("en-US");
+            contract.Behaviors.Remove<WsdlContractTimestampAttribute>();
+            contract.Behaviors.Add(attribute);
+            WsdlExporter exporter = new WsdlExporter();
+            exporter.ExportContract(contract);
+            PortType portType = exporter.GeneratedWsdlDocuments[0].PortTypes[0];
+            XmlElement timestamp = (XmlElement)portType.DocumentationElement
                 .GetElementsByTagName("contractWsdlTimestamp", WsdlContractTimestampAttribute.ContractWsdlTimestampNamespace)[0];
 
             Assert.Equal("rd", timestamp.Prefix);
             Assert.NotEmpty(timestamp.GetAttribute("timeStamp"));
             Assert.Equal("en-US", timestamp.GetAttribute("cultureName"));
-        }
 
-        [Fact]
-        public void ImportedContractCarriesTheExportedTimestamp()
-        {
-            WsdlExporter exporter = new WsdlExporter();
-            WsdlContractTimestampAttribute attribute = new WsdlContractTimestampAttribute("en-US");
-            PortType portType = Export(exporter, attribute).PortTypes[0];
             // A client parses the element into DocumentationElement, with no Documentation string set.
             portType.DocumentationElement = portType.DocumentationElement;
-            DateTime exported = attribute.TimeStamp;
-
             WsdlContractTimestampAttribute imported = Timestamp(Import(exporter));
 
-            Assert.Equal(exported.AddTicks(-(exported.Ticks % TimeSpan.TicksPerSecond)), imported.TimeStamp);
+            Assert.Equal(attribute.TimeStamp.AddTicks(-(attribute.TimeStamp.Ticks % TimeSpan.TicksPerSecond)), imported.TimeStamp);
             Assert.Equal("en-US", imported.CultureInfo.Name);
 
             portType.Documentation = "A port type with no timestamp.";
             Assert.Null(Timestamp(Import(exporter)));
-        }
-
-        private static System.Web.Services.Description.ServiceDescription Export(WsdlExporter exporter, WsdlContractTimestampAttribute attribute)
-        {
-            ContractDescription contract = ContractDescription.GetContract(typeof(ITimestampedService));
-            // Mono does not add the interface's attribute to Behaviors, and the test reads back the
-            // instance it exports, so that one replaces any other.
-            contract.Behaviors.Remove<WsdlContractTimestampAttribute>();
-            contract.Behaviors.Add(attribute);
-            exporter.ExportContract(contract);
-            return exporter.GeneratedWsdlDocuments[0];
         }
 
         private static ContractDescription Import(WsdlExporter exporter)
