@@ -69,7 +69,7 @@ namespace ServiceModel
                             }
                         }
                     }
-                    catch (CommunicationException)
+                    catch (Exception)
                     {
                         lock (_lock)
                         {
@@ -78,8 +78,9 @@ namespace ServiceModel
                                 _repository.Remove(uri);
                             }
                         }
-                        // Evicting the unreachable address ends this pass; remaining addresses
-                        // wait until the next pass.
+                        // Any failure, such as an unreachable address, a timeout or a description
+                        // that cannot be imported, evicts the address and ends this pass; remaining
+                        // addresses wait until the next pass.
                         break;
                     }
                 }

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security;
 using System.ServiceModel;
 using System.ServiceModel.Description;
+using System.Text;
 using System.Threading;
 using System.Web.Services.Description;
 using System.Xml;
@@ -62,6 +64,56 @@ namespace BackEnd.Tests
 
             CommunicationException given = Assert.Throws<CommunicationException>(() => new SmartChannelFactory<IAbsentService>(new Uri("http://localhost:1/Absent?WSDL")));
             Assert.Contains("http://localhost:1/Absent?WSDL.", given.Message);
+        }
+
+        [Fact]
+        public void PollingEvictsAServiceWhoseDescriptionFailsToImport()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            // A service that answers the description request and the metadata request, the latter
+            // with a section the import cannot read.
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:8768/");
+            listener.Start();
+            new Thread(() =>
+            {
+                for (int request = 0; request < 2; request++)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    byte[] reply = Encoding.UTF8.GetBytes("<s:Envelope xmlns:s='http://www.w3.org/2003/05/soap-envelope'><s:Body>" +
+                        "<Metadata xmlns='http://schemas.xmlsoap.org/ws/2004/09/mex'><MetadataSection Dialect='http://schemas.xmlsoap.org/wsdl/'>" +
+                        "<x/></MetadataSection></Metadata></s:Body></s:Envelope>");
+                    context.Response.ContentType = "application/soap+xml; charset=utf-8";
+                    context.Response.OutputStream.Write(reply, 0, reply.Length);
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+
+            // Under Mono no description is ever cached by Get, so the entry an earlier Get would
+            // have made is put in directly.
+            Uri address = new Uri("http://localhost:8768/Service?wsdl");
+            Type repositoryType = typeof(ServiceEndpointCollectionRepository);
+            Dictionary<Uri, ServiceEndpointsRepositoryItem> repository = (Dictionary<Uri, ServiceEndpointsRepositoryItem>)repositoryType
+                .GetField("_repository", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object gate = repositoryType.GetField("_lock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            lock (gate)
+            {
+                repository[address] = new ServiceEndpointsRepositoryItem(DateTime.MinValue, null);
+            }
+
+            bool evicted = false;
+            // The next pass comes within the default interval of 60 s: Mono's settings provider
+            // does not read the test's configuration in xunit's AppDomain.
+            for (int wait = 0; wait < 70 && !evicted; wait++)
+            {
+                Thread.Sleep(1000);
+                lock (gate)
+                {
+                    evicted = !repository.ContainsKey(address);
+                }
+            }
+            listener.Close();
+            Assert.True(evicted);
         }
 
         [Fact]
