@@ -21,7 +21,7 @@ namespace ServiceModel
             // Reads the RD/clientConfiguration section; the service entry is found by the
             // contract's full type name.
             ClientSection cs = ConfigurationManager.GetSection("RD/clientConfiguration") as ClientSection;
-            ServiceInfoElement sie = cs.ServiceMetadataInfo[typeof(IServiceContract).FullName];
+            ServiceInfoElement sie = cs?.ServiceMetadataInfo[typeof(IServiceContract).FullName];
             if (sie == null)
             {
                 throw new Exception(string.Format("Service info for {0} are not provided in configuration file.", typeof(IServiceContract).FullName));
@@ -56,8 +56,10 @@ namespace ServiceModel
             ServiceEndpointCollection serviceEndpoints = ServiceEndpointCollectionRepository.Get(mexUri);
 
             ServiceEndpoint serviceEndpoint = GetBestServiceEndpoint(serviceEndpoints);
-            // GetBestServiceEndpoint returns null when no endpoint qualifies, which makes this
-            // line throw NullReferenceException.
+            if (serviceEndpoint == null)
+            {
+                throw new CommunicationException(string.Format("No endpoint of {0} at {1} can be used from this computer's zone.", typeof(IServiceContract).FullName, mexUri));
+            }
             this.InitializeEndpoint(serviceEndpoint.Binding, serviceEndpoint.Address);
         }
 

@@ -146,9 +146,10 @@ namespace ServiceModel.Metadata
 
             XmlElement timestampElement = xmlDocument.CreateElement(PrefixContractWsdlTimestampElementName, ContractWsdlTimestampElementName, ContractWsdlTimestampNamespace);
 
-            // The timestamp is the local time of each export, so every new description request
-            // produces a new value and the client sees it as changed.
-            _timeStamp = DateTime.Now;
+            // The timestamp is the UTC time of each export, which the universal pattern's Z
+            // designates, so every new description request produces a new value and the client
+            // sees it as changed.
+            _timeStamp = DateTime.UtcNow;
 			timestampElement.SetAttribute(TimeStampAttributeName, this._timeStamp.ToString(this._cultureInfo.DateTimeFormat.UniversalSortableDateTimePattern, this._cultureInfo.DateTimeFormat));
 			timestampElement.SetAttribute(CultureNameAttributeName, this._cultureInfo.Name);
 
