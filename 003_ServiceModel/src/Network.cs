@@ -60,14 +60,14 @@ namespace ServiceModel
             SecurityZone zoneX = GetSecurityZone(x.Address.Uri);
             SecurityZone zoneY = GetSecurityZone(y.Address.Uri);
 
-            int compResult = ((Enum)zoneX).CompareTo(zoneY);
+            int compResult = zoneX.CompareTo(zoneY);
             if (compResult != 0)
                 return compResult;
 
             Scheme schemeX = GetScheme(x.Address.Uri.Scheme);
             Scheme schemeY = GetScheme(y.Address.Uri.Scheme);
 
-            return ((Enum)schemeX).CompareTo(schemeY);
+            return schemeX.CompareTo(schemeY);
         }
     }
 

@@ -21,7 +21,7 @@ namespace ServiceModel
         static int _sleepTime = Properties.Settings.Default.WsdlChangelookUpInterval;
         static Dictionary<Uri, ServiceEndpointsRepositoryItem> _repository = new Dictionary<Uri, ServiceEndpointsRepositoryItem>();
 
-        static BackgroundWorker _backgroundWorker = (_backgroundWorker = new BackgroundWorker());
+        static BackgroundWorker _backgroundWorker = new BackgroundWorker();
         private static readonly object _lock = new object();
         
         static ServiceEndpointCollectionRepository()
@@ -47,12 +47,10 @@ namespace ServiceModel
                 {
                     Uri uri = kvp.Key;
                     DateTime wsdlTimestamp = kvp.Value.WsdlTimestamp;
-                    ServiceEndpointCollection serviceEndpointCollection = kvp.Value.ServiceEndpoints;
-                    ServiceEndpointCollection serviceEndpointCollectionWsdl = null;
 
                     try
                     {
-                        serviceEndpointCollectionWsdl = Resolve(uri);
+                        ServiceEndpointCollection serviceEndpointCollectionWsdl = Resolve(uri);
 
                         if (serviceEndpointCollectionWsdl.Count > 0 &&
                             serviceEndpointCollectionWsdl[0].Contract.Behaviors.Contains(typeof(WsdlContractTimestampAttribute)))
@@ -96,8 +94,7 @@ namespace ServiceModel
                 // caller of Get until it returns.
                 if (!_repository.ContainsKey(serviceMexAddress))
                 {
-                    ServiceEndpointCollection serviceEndpointCollection = null;
-                    serviceEndpointCollection = Resolve(serviceMexAddress);
+                    ServiceEndpointCollection serviceEndpointCollection = Resolve(serviceMexAddress);
                     if (serviceEndpointCollection.Count > 0 &&
                         serviceEndpointCollection[0].Contract.Behaviors.Contains(typeof(WsdlContractTimestampAttribute)))
                     {
